@@ -8,7 +8,7 @@ namespace MiveNex.Util.WorkFlow
         /// <summary>
         /// 开始节点
         /// </summary>
-        START = 0,
+        Start = 0,
         /// <summary>
         /// 流程节点
         /// </summary>
@@ -16,7 +16,7 @@ namespace MiveNex.Util.WorkFlow
         /// <summary>
         /// 菱形节点
         /// </summary>
-        DIAMOND = 2,
+        Diamond = 2,
         /// <summary>
         /// 自动任务节点
         /// </summary>
@@ -24,6 +24,14 @@ namespace MiveNex.Util.WorkFlow
         /// <summary>
         /// 结束节点
         /// </summary>
-        END
+        End,
+        /// <summary>
+        /// 完成节点
+        /// </summary>
+        Complate,
+        /// <summary>
+        /// 汇总节点
+        /// </summary>
+        Sum
     }
 }
