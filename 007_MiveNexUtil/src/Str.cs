@@ -38,9 +38,8 @@ namespace MiveNex.Util
 
         private static string ResolvePinYin(char text)
         {
-            // Encoding.Default is the system ANSI code page, so the bytes and the ranges below
-            // only line up when that page is a double-byte one.
-            var arr = Encoding.Default.GetBytes(text.ToString());
+            // GB2312 gives the double-byte codes that the ranges below are written for.
+            var arr = GB2312.GetBytes(text.ToString());
             // A first byte of 127 or less is treated as a single-byte character and returned
             // unchanged.
             if (arr[0] <=127)
@@ -51,7 +50,7 @@ namespace MiveNex.Util
             // 45217, the first "A" code.
             var code = (UInt16)(arr[0] * 256 + arr[1]);
             var result = ResolvePinYinByCode(code);
-            // Empty means the code fell in no range, so the fallback lookup is tried.
+            // Empty means the code fell in no range, so the fallback lookup in PinYin.txt is tried.
             if (!string.IsNullOrWhiteSpace(result))
             {
                 return result;
