@@ -1,0 +1,19 @@
+using MiveNex.Util;
+using Xunit;
+
+namespace MiveNex.Tests
+{
+    public class StrTests
+    {
+        [Theory]
+        [InlineData("中文", "zw")]
+        [InlineData("学生", "xs")]
+        [InlineData("亍", "c")]
+        [InlineData("abc中", "abcz")]
+        [InlineData(" \t", "")]
+        public void PinYinGivesInitials(string text, string initials)
+        {
+            Assert.Equal(initials, Str.PinYin(text));
+        }
+    }
+}
