@@ -27,6 +27,9 @@ namespace SqlServer
         public TdsSession(TcpClient client, Database database)
         {
             this.client = client;
+            // Each packet goes out as two writes, header and body: without NoDelay the second one
+            // waits for the client's delayed ACK.
+            this.client.NoDelay = true;
             this.stream = client.GetStream();
             this.database = database;
             this.writer = new BinaryWriter(output);
