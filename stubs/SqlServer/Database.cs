@@ -83,8 +83,8 @@ namespace SqlServer
             {
                 command.CommandText = "UPDATE S_CODE SET CODE_SEQ = CODE_SEQ + 1 WHERE CODE_ID = @CodeId AND ORGAN_ID = @OrganId;"
                     + " SELECT CODE_PREFIX || substr('0000' || CODE_SEQ, -4) FROM S_CODE WHERE CODE_ID = @CodeId AND ORGAN_ID = @OrganId";
-                command.Parameters.AddWithValue("@CodeId", codeId ?? DBNull.Value);
-                command.Parameters.AddWithValue("@OrganId", organId ?? DBNull.Value);
+                command.Parameters.AddWithValue("@CodeId", codeId);
+                command.Parameters.AddWithValue("@OrganId", organId);
                 return command.ExecuteScalar() ?? DBNull.Value;
             }
         }
