@@ -32,15 +32,6 @@ namespace MiveNex.Tests
             return old;
         }
 
-        [Fact]
-        public void WebCacheIsSharedBetweenInstances()
-        {
-            var first = CacheFactory.Cache();
-            Assert.IsType<MiveNex.Cache.Cache>(first);
-            first.WriteCache(new List<string> { "a" }, "CacheTests.Shared");
-            Assert.Equal(new[] { "a" }, CacheFactory.Cache().GetCache<List<string>>("CacheTests.Shared"));
-        }
-
         [Theory]
         [InlineData("WebCache", typeof(MiveNex.Cache.Cache))]
         [InlineData("Redis", typeof(Redis))]

@@ -24,8 +24,8 @@ namespace MiveNex.Tests
         public static void AddStaff(int staffId, string staffNo, string password, string organPrivs, int roleId = 0, int status = 0, string mobile = null)
         {
             Execute("DELETE FROM S_STAFF WHERE STAFF_ID=@staffId; DELETE FROM S_STAFF_ROLES WHERE STAFF_ID=@staffId; DELETE FROM S_STAFF_PRIVS WHERE STAFF_ID=@staffId", new { staffId });
-            Execute("INSERT INTO S_STAFF(STAFF_ID,STAFF_NO,STAFF_NAME,PASSWORD,ORGAN_PRIVS,IS_SUPER,MOBILE,STATUS) VALUES(@staffId,@staffNo,@staffName,@password,@organPrivs,0,@mobile,@status)",
-                new { staffId, staffNo, staffName = "员工" + staffNo, password = DESEncrypt.Encrypt(password.ToLower()).ToLower(), organPrivs, mobile, status });
+            Execute("INSERT INTO S_STAFF(STAFF_ID,STAFF_NO,STAFF_NAME,PASSWORD,ORGAN_PRIVS,IS_SUPER,MOBILE,STATUS) VALUES(@staffId,@staffNo,@staffName,@password,@organPrivs,@isSuper,@mobile,@status)",
+                new { staffId, staffNo, staffName = "员工" + staffNo, password = DESEncrypt.Encrypt(password.ToLower()).ToLower(), organPrivs, isSuper = 0, mobile, status });
             Execute("INSERT INTO S_STAFF_ROLES(STAFF_ID,ROLE_ID) VALUES(@staffId,@roleId)", new { staffId, roleId });
         }
     }

@@ -7,10 +7,10 @@ namespace MiveNex.Tests
 {
     public class MenuServiceTests
     {
-        public static void AddMenu(int menuId, int pmenuId, int sort, bool isDel = false)
+        internal static void AddMenu(int menuId, int pmenuId, int sort, bool isDel = false)
         {
-            Db.Execute("INSERT INTO S_MENU(MENU_ID,PMENU_ID,MENU_NAME,OPEN_MODE,SORT,IS_DEL) VALUES(@menuId,@pmenuId,@name,0,@sort,@isDel)",
-                new { menuId, pmenuId, name = "菜单" + menuId, sort, isDel });
+            Db.Execute("INSERT INTO S_MENU(MENU_ID,PMENU_ID,MENU_NAME,OPEN_MODE,SORT,IS_DEL) VALUES(@menuId,@pmenuId,@name,@openMode,@sort,@isDel)",
+                new { menuId, pmenuId, name = "菜单" + menuId, openMode = 0, sort, isDel });
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace MiveNex.Tests
         public void CheckLoginByStaffNoOrMobileWithPrivs()
         {
             Db.AddStaff(101, "S101", "Secret", "1", mobile: "13800000101");
-            Db.Execute("INSERT INTO S_STAFF_PRIVS(STAFF_ID,PRIV_ID) VALUES(@id,'P1'),(@id,'P2')", new { id = 101 });
+            Db.Execute("INSERT INTO S_STAFF_PRIVS(STAFF_ID,PRIV_ID) VALUES(@id,@p1),(@id,@p2)", new { id = 101, p1 = "P1", p2 = "P2" });
 
             var staff = service.CheckLogin("S101", "SECRET");
             Assert.Equal(101, staff.STAFF_ID);

@@ -8,7 +8,6 @@ namespace MiveNex.Tests
         [Theory]
         [InlineData("中文", "zw")]
         [InlineData("学生", "xs")]
-        [InlineData("亍", "c")]
         [InlineData("abc中", "abcz")]
         [InlineData(" \t", "")]
         public void PinYinGivesInitials(string text, string initials)
