@@ -488,10 +488,13 @@ namespace MiveNex.Service
                 {
                     StaffEntity staff = staffProvider.FindEntity(nextActivityEntity.RECEIVE_ID);
 
-                    stepEntity.IS_SIGN = false;
-                    stepEntity.RECEIVE_ID = staff.STAFF_ID;
-                    stepEntity.RECEIVE_NAME = staff.STAFF_NAME;
-                    stepEntity.RECEIVE_TIME = MiveNex.Util.Time.Now;
+                    if (staff != null)
+                    {
+                        stepEntity.IS_SIGN = false;
+                        stepEntity.RECEIVE_ID = staff.STAFF_ID;
+                        stepEntity.RECEIVE_NAME = staff.STAFF_NAME;
+                        stepEntity.RECEIVE_TIME = MiveNex.Util.Time.Now;
+                    }
                 }
                 else
                 {
