@@ -49,8 +49,7 @@ namespace MiveNex.Service
             }
             else
             {
-                IEnumerable<MenuEntity> list = this.provider.FindParents();
-                return list;
+                return this.provider.FindParents();
             }
         }
 

@@ -183,7 +183,7 @@ namespace MiveNex.Service
             if (taskEntity == null)
             {
                 resultModel.errcode = 0;
-                resultModel.message = string.Format("当前流程任务不存在 PROC_ID={0}, TASK_ID={1}", executeModel.ProcId, executeModel.TaskId.ToString());
+                resultModel.message = string.Format("当前流程任务不存在 PROC_ID={0}, TASK_ID={1}", executeModel.ProcId, executeModel.TaskId);
                 return resultModel;
             }
 
@@ -246,7 +246,7 @@ namespace MiveNex.Service
             if (taskEntity == null)
             {
                 resultModel.errcode = 0;
-                resultModel.message = string.Format("当前流程任务不存在 PROC_ID={0}, TASK_ID={1}", executeModel.ProcId, executeModel.TaskId.ToString());
+                resultModel.message = string.Format("当前流程任务不存在 PROC_ID={0}, TASK_ID={1}", executeModel.ProcId, executeModel.TaskId);
                 return resultModel;
             }
 
