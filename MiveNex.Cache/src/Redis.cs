@@ -20,7 +20,7 @@ namespace MiveNex.Cache
              // The constructor throws when the RedisConnection setting is absent or blank, before
              // any connection is tried.
              this.address =  ConfigurationManager.AppSettings["RedisConnection"];
-             if (address == null || string.IsNullOrWhiteSpace(address))
+             if (string.IsNullOrWhiteSpace(address))
                  throw new ApplicationException("配置文件中未找到RedisConnection的有效配置");
 
              connectionMultiplexer = ConnectionMultiplexer.Connect(this.address);
